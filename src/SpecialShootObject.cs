@@ -1,0 +1,7 @@
+using UnityEngine;
+using TDSTK;
+
+public class SpecialShootObject : MonoBehaviour
+{
+    public TDSTK.ShootObject baseObject;
+}
