@@ -142,7 +142,7 @@ public class TurretHud : MonoBehaviour {
                     }
                     else
                     {
-                        costText.text = "+$" + GridController.instance.wallCost;
+                        costText.text = "+$" + TutorialGridController.instance.wallCost;
                     }
                     confirmButton.interactable = true;
                 }
@@ -264,7 +264,7 @@ public class TurretHud : MonoBehaviour {
     {
         if (hudStatus == HudStatus.buildingMode)
         {
-            currentWallCost = GridController.instance.GetWallCost();
+            currentWallCost = TutorialGridController.instance.GetWallCost();
             confirmButton.interactable = CoinManager.instance.coins >= currentWallCost;
             costText.text = "-$" + currentWallCost;
         }
@@ -338,13 +338,13 @@ public class TurretHud : MonoBehaviour {
         // Resetting first dehighlights any selected wall and disables grid building mode before it
         // is re-enabled.
         ChangeState(HudStatus.none);
-        GridController.instance.OnBuildingModeEnabled();
+        TutorialGridController.instance.OnBuildingModeEnabled();
         ChangeState(HudStatus.buildingMode);
     }
 
     void DisableWallBuildingMode()
     {
-        GridController.instance.OnBuildingModeDisabled();
+        TutorialGridController.instance.OnBuildingModeDisabled();
     }
 
     public void SelectWall(WallScript wall)
@@ -468,7 +468,7 @@ public class TurretHud : MonoBehaviour {
         switch (hudStatus)
         {
             case HudStatus.buildingMode:
-                GridController.instance.ConfirmBuild();
+                TutorialGridController.instance.ConfirmBuild();
                 ChangeState(HudStatus.none);
                 break;
             case HudStatus.turretSelected:

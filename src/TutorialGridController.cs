@@ -439,6 +439,7 @@ public class TutorialGridController : MonoBehaviour
                 OpenTiles.Add(wallBuildingPath[i]);
             }
         }
+        wallBuildingPath = OpenTiles;
     }
 
     private void ShowTransparentWall()

@@ -20,7 +20,7 @@ public class WallScript : MonoBehaviour
         // Clicks landing on any UI raycast target are ignored, so pressing HUD buttons doesn't
         // select the wall behind them.
         if (!IsPointerOverUIObject())
-            GridController.instance.SelectWall(this);
+            TutorialGridController.instance.SelectWall(this);
     }
 
     private bool IsPointerOverUIObject()

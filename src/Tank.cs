@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Tank : MonoBehaviour
+{
+    //what the player unit spawner places
+    public GameObject modelToSpawn;
+}
