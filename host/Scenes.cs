@@ -355,7 +355,7 @@ public static class Scenes
         speed.gameObject.AddComponent<TimeSpeedUpButton>().timeButton = speed;
         Add<PlaceObjectPanel>("PlacePanel");
         Add<TDSTouchInput>("TouchInput");
-        Add<PlayerUnitSpawner>("PlayerUnitSpawner").transform.localPosition = new Vector3(8, 0, 1);
+        Add<PlayerUnitSpawner>("PlayerUnitSpawner").transform.localPosition = new Vector3(8, 0, 5);
         Popup();
     }
 

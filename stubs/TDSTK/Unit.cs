@@ -188,7 +188,7 @@ namespace TDSTK
                 critMultiplier = f(critMultiplier, other.critMultiplier),
                 effectIdx = effectIdx,
                 effectID = effectID,
-                effect = effect?.Clone()
+                effect = effect
             };
         }
     }
