@@ -10,11 +10,14 @@ public class MenuTests : World
     public void SoundButtonMutesTheGameAndKeepsTheChoice()
     {
         Assert.Contains("SoundText: Sound: Off", Play("click Sound\nshow"));
-        Restart();
-        Assert.Contains("SoundText: Sound: Off", Play("show"));
         StartGame();
         Assert.DoesNotContain("sound:", Play(BuildCannon + "\nwait 6"));
         Assert.True(GameControl.killCount > 0);
+        Restart();
+        Assert.Contains("SoundText: Sound: Off", Play("show"));
+        Assert.Equal(0, AudioListener.volume);
+        Assert.Contains("SoundText: Sound: On", Play("click Sound\nshow"));
+        Assert.Equal(1, AudioListener.volume);
     }
 
     [Fact]
