@@ -117,6 +117,7 @@ public static class Prefabs
         turret.blankShootObject = Headless.Prefab("BlankShot");
         turret.blankShootObject.AddComponent<ShootObject>();
         turret.upgradeCost = 30;
+        turret.sellCost = 10;
         turret.upgradeCosts = new[] { 0, 20, 40 };
         turret.skill1LevelRequired = 1;
         turret.skill2LevelRequired = 2;

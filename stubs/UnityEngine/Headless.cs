@@ -53,7 +53,7 @@ namespace UnityEngine
         public static GameObject Prefab(string name) => new GameObject(name) { prefab = true };
 
         // Builds objects as a scene holds them: Awake and OnEnable come once all values are set.
-        public static void Build(Action build)
+        static void Build(Action build)
         {
             int first = objects.Count;
             building = true;
