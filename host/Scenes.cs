@@ -183,7 +183,7 @@ public static class Scenes
 
     public static Sprite Sprite(string name) => new Sprite { name = name };
 
-    // Scene 1: the persistent managers, sound, the skip-wave window behind Play, and the store.
+    // Scene 1: the persistent managers, sound, Play, the skip-wave window behind SkipWaves, and the store.
     public static void Menu()
     {
         Add<PassedWaveManager>("PassedWaveManager");
@@ -197,7 +197,7 @@ public static class Scenes
         Tank tank = Add<Tank>("Tank", tankManager.transform);
         tank.modelToSpawn = Prefabs.tankModel;
         tankManager.tanks.Add(tank);
-        Add<DemoUIMenu>("Menu");
+        DemoUIMenu menu = Add<DemoUIMenu>("Menu");
 
         Button sound = Btn("Sound", null);
         Label("SoundText", sound.transform);
@@ -212,7 +212,8 @@ public static class Scenes
         skip.confirmButton = Btn("Confirm", skip.transform, skip.Confirm);
         Btn("Cancel", skip.transform, skip.Cancel);
         skip.gameObject.SetActive(false);
-        Btn("Play", null, () => skip.gameObject.SetActive(true));
+        Btn("Play", null, menu.PlayButton);
+        Btn("SkipWaves", null, () => skip.gameObject.SetActive(true));
 
         UpgradeCenter store = Add<UpgradeCenter>("Store");
         store.fullText = Label("Full", store.transform, "Everything bought").gameObject;

@@ -52,6 +52,7 @@ public class SkipWaveWindow : MonoBehaviour
     public void Cancel()
     {
         wavesToSkip = 0;
+        waveCounter.text = (wavesToSkip + 1).ToString();
         gameObject.SetActive(false);
     }
 

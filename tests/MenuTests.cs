@@ -25,7 +25,7 @@ public class MenuTests : World
     {
         PassedWaveManager.instance.reachedWave = 2;
         TutorialManager.instance.wasTutorialShown = true;
-        Assert.Contains("WaveCounter: 3", Play("click Play\nclick +\nclick +\nclick +\nshow"));
+        Assert.Contains("WaveCounter: 3", Play("click SkipWaves\nclick +\nclick +\nclick +\nshow"));
         Assert.Contains("WaveCounter: Wave 2", Play("click -\nclick Confirm\nshow"));
         Assert.Equal(7, CoinManager.instance.diamonds);
     }
@@ -33,9 +33,10 @@ public class MenuTests : World
     [Fact]
     public void FirstPlayStartsTheTutorialLaterOnesTheGame()
     {
-        Play("click Play\nclick Confirm");
+        CoinManager.instance.diamonds = 2;
+        Play("click Play");
         Assert.Equal(3, Headless.scene);
-        Play("click Finish\nwait 5\nclick BackToMenu\nclick Play\nclick Confirm");
+        Play("click Finish\nwait 5\nclick BackToMenu\nclick Play");
         Assert.Equal(2, Headless.scene);
     }
 

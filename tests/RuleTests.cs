@@ -80,14 +80,14 @@ public class RuleTests : World
     public void SkipWindowClampsCancelsAndNeedsDiamonds()
     {
         PassedWaveManager.instance.reachedWave = 1;
-        Assert.Contains("WaveCounter: 1", Play("click Play\nclick -\nshow"));
+        Assert.Contains("WaveCounter: 1", Play("click SkipWaves\nclick -\nshow"));
         SkipWaveWindow window = Object.FindObjectsOfType<SkipWaveWindow>().Single();
         Assert.Contains("WaveCounter: 2", Play("click +\nclick +\nshow"));
         Play("click Cancel");
         Assert.False(window.gameObject.activeSelf);
         Assert.Equal(0, window.wavesToSkip);
         CoinManager.instance.diamonds = 2;
-        Assert.Contains("[Confirm] (disabled)", Play("click Play\nshow"));
+        Assert.Contains("WaveCounter: 1\nDiamondCost: 3\n[+]\n[-]\n[Confirm] (disabled)", Play("click SkipWaves\nshow"));
     }
 
     [Fact]
@@ -126,7 +126,7 @@ public class RuleTests : World
     [Fact]
     public void TutorialQueueRunningOutOnlyHidesTheLastPanel()
     {
-        Play("click Play\nclick Confirm\nclick Next\nclick Next\nclick Next");
+        Play("click Play\nclick Next\nclick Next\nclick Next");
         Assert.DoesNotContain("PanelText", Play("show"));
         Assert.Empty(TutorialController.instance.tutorialQueue);
         TutorialController.instance.OnNext(null);

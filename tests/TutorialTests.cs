@@ -8,7 +8,7 @@ public class TutorialTests : World
     [Fact]
     public void TutorialShowsItsPanelsInTurnThenEndsAndGoesBack()
     {
-        string first = Play("click Play\nclick Confirm\nshow");
+        string first = Play("click Play\nshow");
         Assert.True(TutorialManager.instance.wasTutorialShown);
         Assert.Contains("Hint1: Tap the wall icon, then tiles\nPanelText: Walls are built on the grid.", first);
         Assert.Contains("Hint2: Tap a wall\nPanelText: Turrets stand on walls.", Play("click Next\nshow"));
@@ -28,7 +28,7 @@ public class TutorialTests : World
     public void DrawPathMarksTheLineAndClearGridRemovesTheTiles()
     {
         TutorialManager.instance.wasTutorialShown = true;
-        Play("click Play\nclick Confirm\nclick WallIcon(Clone)");
+        Play("click Play\nclick WallIcon(Clone)");
         TutorialGridController.instance.DrawPath();
         string[] marked = Object.FindObjectsOfType<TileScript>().Where(t => t.GetComponent<Renderer>().sharedMaterial.name == "highlighted tile")
             .Select(t => t.gridPosition.x + "," + t.gridPosition.y).ToArray();

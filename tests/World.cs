@@ -39,7 +39,7 @@ public abstract class World : IDisposable
     protected void StartGame()
     {
         TutorialManager.instance.wasTutorialShown = true;
-        Play("click Play\nclick Confirm");
+        Play("click Play");
     }
 
     protected static bool Enabled(string button) => Headless.Find(button).GetComponent<UnityEngine.UI.Button>().interactable;
