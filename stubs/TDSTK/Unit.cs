@@ -164,7 +164,7 @@ namespace TDSTK
 
         public AttackStats Clone()
         {
-            return Combine(new AttackStats(), (a, b) => a);
+            return (AttackStats)MemberwiseClone();
         }
 
         public AttackStats Add(AttackStats other)
