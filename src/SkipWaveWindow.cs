@@ -24,7 +24,7 @@ public class SkipWaveWindow : MonoBehaviour
 
     private void Update()
     {
-        confirmButton.interactable = (CoinManager.instance.diamonds >= diamondCost);
+        confirmButton.interactable = (wavesToSkip == 0 || CoinManager.instance.diamonds >= diamondCost);
     }
 
     /// <summary>

@@ -115,9 +115,9 @@ public class Turret : Unit
     {
         currentLevel++;
 
+        sellCost += upgradeCost;
         if (currentLevel < 3)
         {
-            sellCost += upgradeCost;
             upgradeCost = upgradeCosts[currentLevel];
         }
 
@@ -347,10 +347,10 @@ public class Turret : Unit
                     blankObjectInstance.IgnoreCollider(GetCollider());
                     for (int k = 0; k < soColliderList.Count; k++)
                     {
-                        soInstance.IgnoreCollider(soColliderList[k]);
+                        blankObjectInstance.IgnoreCollider(soColliderList[k]);
                     }
 
-                    if (soInstance.GetCollider() != null)
+                    if (blankObjectInstance.GetCollider() != null)
                     {
                         soColliderList.Add(blankObjectInstance.GetCollider());
                     }
@@ -378,6 +378,7 @@ public class Turret : Unit
             GameObject soObj = ObjectPoolManager.Spawn(shootObject, shootPointList[0].position, shootRot);
             
             ShootObject soInstance = soObj.GetComponent<ShootObject>();
+            soInstance.chainCount = soInstance.initialChainCount + chainIncrease;
             soInstance.IgnoreCollider(GetCollider());
             for (int k = 0; k < soColliderList.Count; k++)
             {
@@ -404,10 +405,10 @@ public class Turret : Unit
                     blankObjectInstance.IgnoreCollider(GetCollider());
                     for (int k = 0; k < soColliderList.Count; k++)
                     {
-                        soInstance.IgnoreCollider(soColliderList[k]);
+                        blankObjectInstance.IgnoreCollider(soColliderList[k]);
                     }
 
-                    if (soInstance.GetCollider() != null)
+                    if (blankObjectInstance.GetCollider() != null)
                     {
                         soColliderList.Add(blankObjectInstance.GetCollider());
                     }

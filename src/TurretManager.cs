@@ -41,7 +41,7 @@ public class TurretManager : MonoBehaviour {
                 Turret t = tp.GetComponent<Turret>();
                 if (t.unitName.Equals(tur.unitName))
                 {
-                    t = tur;
+                    t.LoadFromPrefs(ts);
                 }
             }
         }

@@ -356,6 +356,7 @@ public class TutorialGridController : MonoBehaviour
         {
             Spawner.Despawn(transparentWall);
         }
+        transparentWalls.Clear();
 
         foreach (TileScript tile in tileScripts)
         {
@@ -480,6 +481,7 @@ public class TutorialGridController : MonoBehaviour
         {
             Spawner.Despawn(transparentWall);
         }
+        transparentWalls.Clear();
 
         // Every path cell is set to wall first. Cells under an enemy are set back to empty below
         // and get no wall object.

@@ -87,7 +87,8 @@ public class RuleTests : World
         Assert.False(window.gameObject.activeSelf);
         Assert.Equal(0, window.wavesToSkip);
         CoinManager.instance.diamonds = 2;
-        Assert.Contains("WaveCounter: 1\nDiamondCost: 3\n[+]\n[-]\n[Confirm] (disabled)", Play("click SkipWaves\nshow"));
+        Assert.Contains("WaveCounter: 1\nDiamondCost: 3\n[+]\n[-]\n[Confirm]\n", Play("click SkipWaves\nshow"));
+        Assert.Contains("WaveCounter: 2\nDiamondCost: 3\n[+]\n[-]\n[Confirm] (disabled)", Play("click +\nshow"));
     }
 
     [Fact]
