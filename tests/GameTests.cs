@@ -3,7 +3,7 @@ using TDSTK;
 using UnityEngine;
 using Xunit;
 
-// Jobs 7 to 18: the game scene.
+// The game scene.
 public class GameTests : World
 {
     public GameTests()

@@ -3,7 +3,7 @@ using TDSTK;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 to 6: the menu, its store and the progress it saves.
+// The menu, its store and the progress it saves.
 public class MenuTests : World
 {
     [Fact]

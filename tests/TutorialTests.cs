@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19 and 20: the tutorial scene and the grid's level-design calls.
+// The tutorial scene and the grid's level-design calls.
 public class TutorialTests : World
 {
     [Fact]
