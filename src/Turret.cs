@@ -116,7 +116,7 @@ public class Turret : Unit
         currentLevel++;
 
         sellCost += upgradeCost;
-        if (currentLevel < 3)
+        if (currentLevel < maxLevel)
         {
             upgradeCost = upgradeCosts[currentLevel];
         }

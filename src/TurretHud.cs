@@ -169,7 +169,7 @@ public class TurretHud : MonoBehaviour {
                 ShowUpgradeButton();
                 cancelButton.gameObject.SetActive(true);
                 confirmButton.gameObject.SetActive(true);
-                // Also requires the Upgrade button to be visible, so a turret at level 3 or above
+                // Also requires the Upgrade button to be visible, so a turret at maxLevel or above
                 // cannot be upgraded through Confirm.
                 confirmButton.interactable = CoinManager.instance.coins >= wallSelected.turret.upgradeCost && upgradeButton.gameObject.activeInHierarchy;
                 break;
@@ -412,8 +412,8 @@ public class TurretHud : MonoBehaviour {
         if (wallSelected.turret != null)
         {
 
-            // Level 3 is the cap: the button hides at level 3 or higher.
-            upgradeButton.gameObject.SetActive(wallSelected.turret.currentLevel < 3);
+            // maxLevel is the cap: the button hides at maxLevel or higher.
+            upgradeButton.gameObject.SetActive(wallSelected.turret.currentLevel < wallSelected.turret.maxLevel);
         }
         else
         {
@@ -445,7 +445,7 @@ public class TurretHud : MonoBehaviour {
             return;
         }
 
-        if (wallSelected.turret.currentLevel > 3)
+        if (wallSelected.turret.currentLevel > wallSelected.turret.maxLevel)
         {
             return;
         }
