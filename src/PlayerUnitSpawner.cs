@@ -6,6 +6,6 @@ public class PlayerUnitSpawner : MonoBehaviour
     {
         // Runs in Awake, so TankManager.instance must already exist.
         var tankToSpawn = TankManager.instance.GetCurrentTank().GetComponent<Tank>();
-        GameObject tank = Instantiate(tankToSpawn.modelToSpawn, transform.position, Quaternion.identity);
+        Instantiate(tankToSpawn.modelToSpawn, transform.position, Quaternion.identity);
     }
 }

@@ -46,9 +46,7 @@ public class SaveLoadManager
         // An unsaved name yields null rather than default values.
         if (turretJson != string.Empty)
         {
-            TurretSerializable turretData = new TurretSerializable();
-            turretData = JsonUtility.FromJson<TurretSerializable>(turretJson);
-            return turretData;
+            return JsonUtility.FromJson<TurretSerializable>(turretJson);
         }
         return null;
     }

@@ -271,7 +271,7 @@ public class Turret : Unit
         {
             return 0;
         }
-        return Time.deltaTime * rotSpd * GetSpeedMultiplier() / Quaternion.Angle(srcRot, wantedRot);
+        return Time.deltaTime * rotSpd * GetSpeedMultiplier() / angle;
     }
 
     /// <summary>

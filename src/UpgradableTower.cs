@@ -82,8 +82,8 @@ public class UpgradableTower : MonoBehaviour
     {
         SaveLoadManager loader = new SaveLoadManager();
         // Saved state is looked up by turret.unitName, so turrets sharing a name share one entry.
-        SaveLoadManager.TurretSerializable tserr = loader.LoadTurret(turret.unitName);
-        turret.LoadFromPrefs(tserr);
+        SaveLoadManager.TurretSerializable turretData = loader.LoadTurret(turret.unitName);
+        turret.LoadFromPrefs(turretData);
     }
 
     public void SaveToPrefs()

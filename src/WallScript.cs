@@ -38,8 +38,7 @@ public class WallScript : MonoBehaviour
         // The turret becomes a child of the wall at spawnPos and replaces any earlier turret
         // reference.
         tur.transform.localPosition = spawnPos;
-        Turret turretCreated = tur.GetComponent<Turret>();
-        turret = turretCreated;
+        turret = tur.GetComponent<Turret>();
     }
 
     public void Highlight()
