@@ -250,12 +250,11 @@ public class TutorialGridController : MonoBehaviour
 
     private bool CheckNeighbours(Vector2 start, Vector2 end, ref bool[][] visited)
     {
-        // Comparing with 0 means SquareType.empty. The target counts as reached only if the target
-        // cell itself is empty.
-        if (gameMatrix[(int)start.x][(int)start.y] == 0 && start == end)
+        // The target counts as reached only if the target cell itself is empty.
+        if (gameMatrix[(int)start.x][(int)start.y] == SquareType.empty && start == end)
             return true;
 
-        if (visited[(int)start.x][(int)start.y] || gameMatrix[(int)start.x][(int)start.y] != 0)
+        if (visited[(int)start.x][(int)start.y] || gameMatrix[(int)start.x][(int)start.y] != SquareType.empty)
             return false;
 
         visited[(int)start.x][(int)start.y] = true;
