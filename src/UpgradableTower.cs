@@ -175,11 +175,11 @@ public class UpgradableTower : MonoBehaviour
             // A skill can be bought once the turret reaches its required level and only while
             // still locked. The lock image depends only on whether it is unlocked.
             skill1Button.interactable = !turret.skill1Unlocked && turret.storeLevel >= turret.skill1LevelRequired;
-            skill1LockedImage.gameObject.SetActive(!turret.skill1Unlocked);
+            skill1LockedImage.SetActive(!turret.skill1Unlocked);
             skill2Button.interactable = !turret.skill2Unlocked && turret.storeLevel >= turret.skill2LevelRequired;
-            skill2LockedImage.gameObject.SetActive(!turret.skill2Unlocked);
+            skill2LockedImage.SetActive(!turret.skill2Unlocked);
             skill3Button.interactable = !turret.skill3Unlocked && turret.storeLevel >= turret.skill3LevelRequired;
-            skill3LockedImage.gameObject.SetActive(!turret.skill3Unlocked);
+            skill3LockedImage.SetActive(!turret.skill3Unlocked);
             buyButton.interactable = CoinManager.instance.diamonds >= cost;
             costText.text = "" + cost;
             levelText.text = "LVL " + turret.storeLevel;

@@ -57,7 +57,6 @@ namespace UnityEngine
         internal bool kept, prefab;
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf { get; internal set; } = true;
         public int layer;
 
