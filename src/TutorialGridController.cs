@@ -114,17 +114,17 @@ public class TutorialGridController : MonoBehaviour
             gameMatrix[i] = new SquareType[ySize];
         }
 
-        float z = 0;
+        float xOffset = 0;
         for (int x = 0; x < gameMatrix.Length; x++)
         {
-            float s = 0;
+            float yOffset = 0;
             for (int y = 0; y < gameMatrix[x].Length; y++)
             {
                 GameObject tile = Instantiate(tilePrefab, transform);
-                // s and z grow by gridSpacing per step, so a tile sits at index * (1 +
+                // The offsets grow by gridSpacing per step, so a tile sits at index * (1 +
                 // gridSpacing). With spacing 0.1, x = 3 is placed at 3.3.
-                tile.transform.localPosition = new Vector3(x + z, 0f, y + s);
-                s += gridSpacing;
+                tile.transform.localPosition = new Vector3(x + xOffset, 0f, y + yOffset);
+                yOffset += gridSpacing;
                 TileScript tileScript = tile.GetComponent<TileScript>();
                 if (tileScript != null)
                 {
@@ -133,7 +133,7 @@ public class TutorialGridController : MonoBehaviour
                 instantiatedTiles.Add(tile);
                 tileScripts.Add(tileScript);
             }
-            z += gridSpacing;
+            xOffset += gridSpacing;
         }
 
         //init empty game grid
